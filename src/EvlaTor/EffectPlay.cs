@@ -110,7 +110,11 @@ namespace EvlaTor
         {
             if(animator != null)
             {
-
+                EffectBind eb;
+                if(m_effectBinds.TryGetValue(name, out eb))
+                {
+                    eb.Stop();
+                }
             }
         }
     }
