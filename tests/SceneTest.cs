@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -27,6 +28,25 @@ public abstract class SceneTest
         go.transform.SetParent(parent);
         go.transform.position = position;
         return go;
+    }
+
+    // What the engine's Debug log printed while the action ran.
+    protected static string Logged(Action action)
+    {
+        TextWriter output = Console.Out, error = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        Console.SetError(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(output);
+            Console.SetError(error);
+        }
+        return log.ToString();
     }
 
     protected static void Near(float expected, float actual, float tolerance = 0.001f)
