@@ -54,10 +54,17 @@ public class LineOfSightTests : SceneTest
     public void AttackLine_ShortensOnlyTheRayThatHits()
     {
         // A post on the right-hand (+x) ray only.
-        Box(new Vector3(0.15f, 1, 3.5f), new Vector3(0.15f, 2, 1));
+        GameObject post = Box(new Vector3(0.15f, 1, 3.5f), new Vector3(0.15f, 2, 1));
         Vector3[] strip = Strip();
         Near(13.9f, strip[1].z);
         Near(2.9f, strip[2].z);
+
+        // With the first ray blocked right at its start, the second is still pulled back along
+        // its own direction.
+        post.transform.position = new Vector3(-0.15f, 1, 0.5f);
+        strip = Strip();
+        Near(0, strip[1].z);
+        Near(13.9f, strip[2].z);
     }
 
     [Fact]

@@ -138,7 +138,7 @@ namespace Assets.Plugins.FieldOfView.Scripts
             // surface. A hit 5 units out draws to 4.9.
             _first_rayData.m_endTransformed = transform.InverseTransformPoint(_first_rayData.m_end + diff);
             var diff2 = (_second_rayData.m_start - _second_rayData.m_end).normalized * 0.1f;
-            _second_rayData.m_endTransformed = transform.InverseTransformPoint(_second_rayData.m_end + diff);
+            _second_rayData.m_endTransformed = transform.InverseTransformPoint(_second_rayData.m_end + diff2);
 
             // Vertices are stored in local space because the mesh is drawn under this transform.
             Vector3 _firstStartTransformed =  transform.InverseTransformPoint(_first_rayData.m_start);
