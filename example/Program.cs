@@ -70,7 +70,7 @@ static class Program
     static void FixedPoint()
     {
         FixConst c = -1.5;
-        Console.WriteLine("FixConst: -1.5 -> double " + (double)c + ", (int) " + (int)c + ", ToString " + ((FixConst)(-1.25)).ToString() + ", to Fix raw " + ((Fix)c).Raw);
+        Console.WriteLine("FixConst: -1.5 -> double " + (double)c + ", (int) " + (int)c + ", -1.25 ToString " + ((FixConst)(-1.25)).ToString() + ", to Fix raw " + ((Fix)c).Raw);
         Fix f = FixHelper.Float2Fix(-1.25f);
         Console.WriteLine("FixHelper.Float2Fix(-1.25) raw " + f.Raw + " -> " + F(f) + "; Vector3 (1.5, -2, 0.25) ToFix/ToNoneFix " + new Vector3(1.5f, -2, 0.25f).ToFix().ToNoneFix());
         Console.WriteLine("FixHelper packing: (1,0) -> " + FixHelper.EncodeNormalizedFixVec2(new FixVec2(1, 0)) + ", (0,1) -> " + FixHelper.EncodeNormalizedFixVec2(new FixVec2(0, 1))

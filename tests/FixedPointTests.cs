@@ -6,6 +6,7 @@ using Xunit;
 public class FixedPointTests : SceneTest
 {
     static readonly float Eps = (float)Fix.Epsilon;
+    static readonly Fix HalfPI = (FixConst)(Math.PI / 2);
 
     static void Near(Fix expected, Fix actual, float tolerance)
     {
@@ -72,15 +73,15 @@ public class FixedPointTests : SceneTest
     [Fact]
     public void FixHelper_Geometry()
     {
-        Near(FixMath.HalfPI, new FixVec2(1, 0).Angle(new FixVec2(0, 3)), 0.001f);
+        Near(HalfPI, new FixVec2(1, 0).Angle(new FixVec2(0, 3)), 0.001f);
         Assert.Equal((Fix)5, FixHelper.Distance(FixVec2.Zero, new FixVec2(3, 4)));
         FixVec2 forward = FixHelper.CalcForward(new FixVec2(1, 1), new FixVec2(1, 4));
         Near(0, forward.X, 0.001f);
         Near(1, forward.Y, 0.001f);
-        FixVec2 turned = FixHelper.RotateForwardWithAngle(new FixVec2(1, 0), FixMath.HalfPI);
+        FixVec2 turned = FixHelper.RotateForwardWithAngle(new FixVec2(1, 0), HalfPI);
         Near(0, turned.X, 0.001f);
         Near(1, turned.Y, 0.001f);
-        Near(-FixMath.HalfPI, FixHelper.CalcForwardAngle(new FixVec2(0, -2)), 0.001f);
+        Near(-HalfPI, FixHelper.CalcForwardAngle(new FixVec2(0, -2)), 0.001f);
     }
 
     [Fact]

@@ -6,9 +6,9 @@ namespace DALRITRO.Basic.FixNum
     /// </summary>
     public static class FixMath
     {
-        public static readonly Fix PI = (FixConst)3.14159265358979323846;
-        public static readonly Fix HalfPI = (FixConst)(3.14159265358979323846 / 2);
-        public static readonly Fix TwoPI = (FixConst)(3.14159265358979323846 * 2);
+        static readonly Fix PI = (FixConst)3.14159265358979323846;
+        static readonly Fix HalfPI = (FixConst)(3.14159265358979323846 / 2);
+        static readonly Fix TwoPI = (FixConst)(3.14159265358979323846 * 2);
         static readonly Fix SixthPI = (FixConst)(3.14159265358979323846 / 6);
         static readonly Fix Sqrt3 = (FixConst)1.7320508075688772;
         // tan(PI / 12): above it the atan series is shifted down by PI / 6
