@@ -193,14 +193,7 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            foreach (Component component in mComponents)
-            {
-                if (component is T)
-                {
-                    return (T)(object)component;
-                }
-            }
-            return default(T);
+            return (T)(object)GetComponent(typeof(T));
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

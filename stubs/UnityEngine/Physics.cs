@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: raycasts against box colliders, and the layer names of
 // ProjectSettings/TagManager.asset.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -89,44 +90,52 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        private static readonly string[] sBuiltin = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        private static string[] sLayers;
 
         // The engine's built-in layers, then the user layers of the project's TagManager; -1 when
         // the name is unknown.
         public static int NameToLayer(string layerName)
         {
-            int layer = Array.IndexOf(sBuiltin, layerName);
-            if (layer >= 0)
+            if (sLayers == null)
             {
-                return layer;
+                sLayers = ReadLayers();
             }
+            return Array.IndexOf(sLayers, layerName);
+        }
+
+        // Read once: slots 0 to 7 are the engine's, the user layers start at 8.
+        private static string[] ReadLayers()
+        {
+            string[] layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProjectSettings", "TagManager.asset");
             if (!File.Exists(file))
             {
-                return -1;
+                return layers;
             }
-            layer = -1;
+            List<string> names = new List<string>(layers);
+            int slot = -1;
             foreach (string line in File.ReadAllLines(file))
             {
                 string item = line.Trim();
                 if (item == "layers:")
                 {
-                    layer = 0;
+                    slot = 0;
                 }
-                else if (layer >= 0 && item.StartsWith("-"))
+                else if (slot >= 0 && item.StartsWith("-"))
                 {
-                    if (layer >= 8 && item.Substring(1).Trim() == layerName)
+                    string name = item.Substring(1).Trim();
+                    if (slot >= 8)
                     {
-                        return layer;
+                        names.Add(name == "" ? null : name);
                     }
-                    layer++;
+                    slot++;
                 }
-                else if (layer >= 0)
+                else if (slot >= 0)
                 {
                     break;
                 }
             }
-            return -1;
+            return names.ToArray();
         }
     }
 }
