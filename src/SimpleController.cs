@@ -21,7 +21,7 @@ public class SimpleController : MonoBehaviour
 
     private void Update()
     {
-        _transform.Translate(_transform.forward * Input.GetAxis("Vertical") * _moveSpeed * Time.deltaTime);
+        _transform.Translate(Vector3.forward * Input.GetAxis("Vertical") * _moveSpeed * Time.deltaTime);
 
         _position = _camera.ScreenToWorldPoint(Input.mousePosition);
         // Flattening y keeps LookAt from pitching the object up or down.

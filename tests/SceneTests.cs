@@ -31,9 +31,9 @@ public class SceneTests : SceneTest
         Near(new Vector3(5 * 16 / 9f, 0, 0), target.transform.position);
         Assert.True(player.transform.forward.x > 0.9f);
 
-        // Translate works in self space, so the world forward it is given turns once more.
+        // The step goes along the facing it has after the first frame's turn.
         Transform t = player.transform;
-        Vector3 expected = t.position + t.rotation * t.forward;
+        Vector3 expected = t.position + t.forward;
         Host.Frame(0.2f);
         Near(expected, t.position);
     }
