@@ -164,6 +164,7 @@ public class FixedPointTests : SceneTest
         }
         Near((float)Math.PI, (float)FixMath.Acos(-1));
         Near(0, (float)FixMath.Acos(1));
+        Near((float)Math.Acos(1 - (double)Eps), (float)FixMath.Acos(1 - Fix.Epsilon));
         foreach (double v in new[] { 0.0001, 0.5, 2, 25, 1000, 30000 })
         {
             Near((float)Math.Sqrt(v), (float)FixMath.Sqrt((FixConst)v));

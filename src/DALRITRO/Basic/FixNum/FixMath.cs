@@ -104,8 +104,9 @@ namespace DALRITRO.Basic.FixNum
 
         public static Fix Acos(Fix value)
         {
-            // sqrt(1 - v^2) taken as sqrt((1 - v)(1 + v)), which keeps more bits near +-1
-            return Atan2(Sqrt((1 - value) * (1 + value)), value);
+            // sqrt(1 - v^2) taken as sqrt((1 - v)(1 + v)) on the full product of the raws (units of
+            // 2^-32, whose root is in Fix's units of 2^-16), which keeps more bits near +-1
+            return Atan2(new Fix((int)Isqrt((ulong)((long)(1 - value).Raw * (1 + value).Raw))), value);
         }
 
         /// <summary>
