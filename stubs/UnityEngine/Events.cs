@@ -12,7 +12,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> mListeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction call) { mListeners.Remove(call); }
 
         public void Invoke()
         {
@@ -28,7 +27,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { mListeners.Remove(call); }
 
         public void Invoke(T0 arg0)
         {
@@ -44,7 +42,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0, T1>> mListeners = new List<UnityAction<T0, T1>>();
 
         public void AddListener(UnityAction<T0, T1> call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { mListeners.Remove(call); }
 
         public void Invoke(T0 arg0, T1 arg1)
         {

@@ -65,11 +65,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            gameObject.SendMessage(methodName, value);
-        }
-
         // Calls the engine message of that name (any visibility, most derived first), as the
         // engine does for Awake, Start, Update and the rest.
         internal bool Call(string methodName, params object[] args)

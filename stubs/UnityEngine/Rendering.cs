@@ -218,8 +218,7 @@ namespace UnityEngine
 
     public enum LightmapsMode
     {
-        NonDirectional = 0,
-        CombinedDirectional = 1
+        NonDirectional = 0
     }
 
     public static class LightmapSettings

@@ -16,7 +16,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return mParent; }
-            set { SetParent(value); }
         }
 
         // Keeps the world position and rotation, as the engine does by default.

@@ -22,13 +22,11 @@ namespace DALRITRO.Basic.FixNum
         public Fix X
         {
             get { return x; }
-            set { x = value; }
         }
 
         public Fix Y
         {
             get { return y; }
-            set { y = value; }
         }
 
         /// <summary>
