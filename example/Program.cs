@@ -110,6 +110,9 @@ static class Program
         Input.mousePosition = new Vector3(Screen.width * 0.75f, Screen.height / 2f, 0);
         Host.Frame(0.1f);
         Console.WriteLine("SimpleController: moved to " + player.transform.position + ", target " + target.transform.position + ", facing " + player.transform.forward);
+        camera.orthographic = false;
+        Host.Frame(0.1f);
+        Console.WriteLine("SimpleController: perspective camera -> target " + target.transform.position);
     }
 
     static void SceneInfo()
@@ -216,7 +219,7 @@ static class Program
         Console.WriteLine("EffectBind.SetColor(red): material " + particles.GetComponent<Renderer>().material.color + " (shared copy kept apart), start colour " + ps.main.startColor.color);
         Thread.Sleep(80);
         Host.Frame(0.02f);
-        Console.WriteLine("EffectBind: after its 0.05 s duration isEnd " + bind.isEnd);
+        Console.WriteLine("EffectBind: after its 0.05 s duration isEnd " + bind.isEnd + ", particles playing " + ps.isPlaying);
         play.Play("attack");
         Host.Frame(0.02f);
         play.Stop("attack");
@@ -332,7 +335,14 @@ static class Program
             button.OnPointerClick(Pointer(300, 150));
             Host.Frame(0.02f);
             Console.WriteLine(name + "released, background " + button.BgEnableRT.anchoredPosition + " shown " + button.BgEnableRT.gameObject.activeSelf + ", inner stick " + button.DragInsideRT.anchoredPosition);
+            button.OnPointerDown(Pointer(220, 150));
+            button.OnBeginDrag(Pointer(220, 150));
+            button.OnDrag(Pointer(240, 150));
             button.IsEnable = false;
+            Console.WriteLine(name + "disabled while held, then released");
+            button.OnEndDrag(Pointer(240, 150));
+            button.OnPointerUp(Pointer(240, 150));
+            Host.Frame(0.25f);
             button.OnPointerDown(Pointer(220, 150));
             Console.WriteLine(name + "IsEnable off: CanvasGroup interactable " + go.GetComponent<CanvasGroup>().interactable + ", enabled background " + button.BgEnableRT.gameObject.activeSelf + ", disabled background " + button.BgDisableRT.gameObject.activeSelf + ", input ignored");
         }

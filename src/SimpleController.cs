@@ -23,7 +23,9 @@ public class SimpleController : MonoBehaviour
     {
         _transform.Translate(Vector3.forward * Input.GetAxis("Vertical") * _moveSpeed * Time.deltaTime);
 
-        _position = _camera.ScreenToWorldPoint(Input.mousePosition);
+        // The camera's height is given as the depth, so a perspective camera looking down maps the
+        // mouse onto the ground too.
+        _position = _camera.ScreenToWorldPoint(Input.mousePosition + Vector3.forward * _camera.transform.position.y);
         // Flattening y keeps LookAt from pitching the object up or down.
         _position.y = 0;
 

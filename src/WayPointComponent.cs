@@ -164,6 +164,11 @@ public class WayPointComponent : MonoBehaviour
         for (int i = 0; i < neighbours.Count; i++)
         {
             Transform trans = this.gameObject.transform.parent.Find(neighbours[i].NeighbourName);
+            // A renamed or removed neighbour is skipped, so the GL batch is still ended.
+            if (trans == null)
+            {
+                continue;
+            }
             Vector3 offset = trans.position - this.gameObject.transform.position;
 
             if (neighbours[i].WayPointNeighbourType == WayPointNeighbourType.DirectConnected)

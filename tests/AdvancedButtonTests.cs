@@ -113,6 +113,17 @@ public class AdvancedButtonTests : SceneTest
 
         button.IsEnable = true;
         Assert.True(group.interactable && group.blocksRaycasts && Shown(button.BgEnableRT));
+
+        // Disabled while held and dragged: the end of the drag and the release still count.
+        button.PressOnce = false;
+        button.OnPointerDown(Pointer(200, 150));
+        button.OnBeginDrag(Pointer(200, 150));
+        button.OnDrag(Pointer(240, 150));
+        button.IsEnable = false;
+        button.OnEndDrag(Pointer(240, 150));
+        button.OnPointerUp(Pointer(240, 150));
+        Host.Frame(0.25f);
+        Assert.Equal(new[] { "down", "begin (200.00, 150.00)", "drag (240.00, 150.00)", "end (240.00, 150.00)", "up" }, mEvents);
     }
 
     [Fact]

@@ -58,6 +58,12 @@ public class EffectTests : SceneTest
         Assert.Equal(0, timer.progress);
         timer.Start(0, 0, false);
         Assert.True(timer.isEnd);
+
+        // The run time of a timer that never ends is kept whole.
+        timer.Start(-1, 2, false);
+        timer.Pause();
+        timer.Resume();
+        Assert.InRange(timer.passTime, 2, 2.5f);
     }
 
     [Fact]
@@ -90,9 +96,9 @@ public class EffectTests : SceneTest
         Near(new Vector3(3, 1, 2), effect.transform.position);
 
         Thread.Sleep(60);
-        Assert.True(effect.isEnd);
         effect.Refesh();
-        Assert.False(effect.isEnd);
+        Assert.True(effect.isEnd);
+        Assert.False(particles.isPlaying || sparks.GetComponent<Animation>().isPlaying);
     }
 
     [Fact]
@@ -166,6 +172,12 @@ public class EffectTests : SceneTest
         play.Play("attack");
         Assert.True(play.animator.GetCurrentAnimatorStateInfo(0).IsName("attack"));
         Near(new Vector3(2, 0, 0), effect.transform.position);
+        Host.Frame(0.02f);
+        Assert.True(sparks.GetComponent<ParticleSystem>().isPlaying);
+        // Its zero duration has run out by the next frame, and a second Play starts it again.
+        Host.Frame(0.02f);
+        Assert.False(sparks.GetComponent<ParticleSystem>().isPlaying);
+        play.Play("attack");
         Host.Frame(0.02f);
         Assert.True(sparks.GetComponent<ParticleSystem>().isPlaying);
 

@@ -103,6 +103,8 @@ public class FixedPointTests : SceneTest
         Assert.False(FixHelper.CircleAndLine(new FixVec2(5, 0), 1, a, b));
         Assert.False(FixHelper.CircleAndLine(new FixVec2(-4, 0), 1, a, b));
         Assert.True(FixHelper.CircleAndLine(new FixVec2(-2, 1), 2, a, b));
+        Assert.False(FixHelper.CircleAndLine(new FixVec2(Fix.Ratio(5, 2), Fix.Ratio(9, 10)), 1, a, b));
+        Assert.True(FixHelper.CircleAndLine(new FixVec2(Fix.Ratio(5, 2), 0), 1, a, b));
         // A zero-length segment hits only on the centre itself.
         Assert.False(FixHelper.CircleAndLine(new FixVec2(0, 1), 2, FixVec2.Zero, FixVec2.Zero));
         Assert.True(FixHelper.CircleAndLine(FixVec2.Zero, 2, FixVec2.Zero, FixVec2.Zero));

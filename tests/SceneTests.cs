@@ -16,7 +16,8 @@ public class SceneTests : SceneTest
     [Fact]
     public void SimpleController_MovesAlongItsFacingAndTurnsToTheMouse()
     {
-        MainCamera(new Vector3(0, 10, 0), new Vector3(90, 0, 0)).orthographic = true;
+        Camera camera = MainCamera(new Vector3(0, 10, 0), new Vector3(90, 0, 0));
+        camera.orthographic = true;
         GameObject target = Make("Target", null, Vector3.zero);
         GameObject player = Make("Player", null, new Vector3(0, 0, -3));
         SimpleController controller = player.AddComponent<SimpleController>();
@@ -36,6 +37,11 @@ public class SceneTests : SceneTest
         Vector3 expected = t.position + t.forward;
         Host.Frame(0.2f);
         Near(expected, t.position);
+
+        // A perspective camera maps the mouse onto the ground as well.
+        camera.orthographic = false;
+        Host.Frame(0.2f);
+        Near(new Vector3(10 * (float)System.Math.Tan(System.Math.PI / 6) * 16 / 9f, 0, 0), target.transform.position);
     }
 
     [Fact]

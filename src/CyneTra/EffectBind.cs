@@ -27,10 +27,10 @@ namespace CyneTra
         private bool m_isComplete;
 
         /// <summary>
-        /// True only once the duration timer has been started and has run out. During the delay
-        /// phase it stays false, because the duration timer is not yet running.
+        /// True once Refesh has seen the duration run out, or Stop was called, until the next
+        /// Play. During the delay phase it stays false.
         /// </summary>
-        public bool isEnd { get { return (m_duration.isRunning && m_duration.isEnd); } }
+        public bool isEnd { get { return m_isComplete; } }
 
         void Awake()
         {
@@ -124,10 +124,9 @@ namespace CyneTra
                 return;
             }
 
-            if (isEnd)//持续（动画）是否播放完
+            if (m_duration.isRunning && m_duration.isEnd)//持续（动画）是否播放完
             {
-                m_duration.Stop();
-                m_isComplete = true;
+                Stop();
             }
             else
             {

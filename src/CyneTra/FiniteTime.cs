@@ -20,7 +20,7 @@ namespace CyneTra
             {
                 // Only meaningful while unpaused, because m_startTime is 0 when started paused.
                 float value = Time.realtimeSinceStartup - m_startTime + m_runTime;
-                return Mathf.Min(m_limitTime, value) ;
+                return m_limitTime < 0.0f ? value : Mathf.Min(m_limitTime, value) ;
             }
         }
 
@@ -91,8 +91,8 @@ namespace CyneTra
         public virtual void Start(float limitTime, float runTime, bool isPause)
         {
             m_limitTime = limitTime;
-            // Clamped so that a resume offset can never exceed the limit.
-            m_runTime = Mathf.Min(limitTime, runTime);
+            // Clamped so that a resume offset can never exceed a limit that ends.
+            m_runTime = limitTime < 0.0f ? runTime : Mathf.Min(limitTime, runTime);
             m_isPause = isPause;
             m_isRunning = true;
             m_startTime = m_isPause ? 0.0f : Time.realtimeSinceStartup;
@@ -104,8 +104,9 @@ namespace CyneTra
             {
                 m_isPause = true;
                 // Adds the time since the last resume to the stored run time. Example: 1.5 s
-                // stored plus 2 s running gives 3.5 s, capped at the limit.
-                m_runTime = Mathf.Min(m_limitTime, m_runTime + Time.realtimeSinceStartup - m_startTime);
+                // stored plus 2 s running gives 3.5 s, capped at a limit that ends.
+                float runTime = m_runTime + Time.realtimeSinceStartup - m_startTime;
+                m_runTime = m_limitTime < 0.0f ? runTime : Mathf.Min(m_limitTime, runTime);
             }
         }
 

@@ -66,9 +66,9 @@ namespace EvlaTor
         public void GetAnimation()
         {
             animationClips.Clear();
-            // Clearing the nodes also drops any effect nodes assigned earlier, but m_effectBinds
-            // is kept, so Play may still fire those binds.
+            // Clearing the nodes also drops any effect nodes assigned earlier, with their binds.
             m_effectNodes.Clear();
+            m_effectBinds.Clear();
             animator = gameObject.GetComponentInChildren<Animator>(true);
             if(animator != null && animator.runtimeAnimatorController!=null)
             {

@@ -249,7 +249,7 @@ namespace DALRITRO.Basic.FixNum
                     return false;
                 }
             }
-            else if (dis1 > radius + segment.GetMagnitude())
+            else if (D > segment.GetMagnitude() && (circleCenter - lineEnd).GetMagnitude() > radius)
             {
                 return false;
             }

@@ -351,7 +351,8 @@ namespace Assets.Target.Common.Controllers.UI
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            if (!this.checkLimit(eventData))
+            // A release counts on a disabled control too, so a press begun while enabled ends.
+            if (eventData.button != PointerEventData.InputButton.Left)
             {
                 return;
             }
@@ -393,7 +394,8 @@ namespace Assets.Target.Common.Controllers.UI
 
         public void OnEndDrag(PointerEventData eventData)
         {
-            if (!this.checkLimit(eventData))
+            // Like a release, the end of a drag counts on a disabled control too.
+            if (eventData.button != PointerEventData.InputButton.Left)
             {
                 return;
             }
