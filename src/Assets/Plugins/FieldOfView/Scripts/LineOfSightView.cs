@@ -85,41 +85,42 @@ namespace Assets.Plugins.FieldOfView.Scripts
         /// Triangle in fixed-point XZ from the owner position to the two offset shot points. It
         /// uses the same offsets as UpdateMesh, so hit tests match the drawn strip.
         /// </summary>
-        public global::Plugins.Collision.SeparatingAxis.Polygon getRayStartPolygon(FixVec2 ownerPosition)
+        public Polygon getRayStartPolygon(FixVec2 ownerPosition)
         {
             // (-z, x) is forward turned 90 degrees in the XZ plane, and the second normal is its
-            // opposite. With forward (0,0,1), VV is (-0.1,0,0) and VVOther is (0.1,0,0).
+            // opposite. With forward (0,0,1), SideOffset is (-0.1,0,0) and OtherSideOffset is
+            // (0.1,0,0).
             Vector2 SegmentNormal = new Vector2(-(transform.forward.z), transform.forward.x);
             SegmentNormal = SegmentNormal.normalized * lineWidth;
-            Vector3 VV = new Vector3(SegmentNormal.x, 0, SegmentNormal.y);
+            Vector3 SideOffset = new Vector3(SegmentNormal.x, 0, SegmentNormal.y);
 
             Vector2 OtherSegmentNormal = new Vector2(transform.forward.z, -(transform.forward.x));
             OtherSegmentNormal = OtherSegmentNormal.normalized * lineWidth;
-            Vector3 VVOther = new Vector3(OtherSegmentNormal.x, 0, OtherSegmentNormal.y);
+            Vector3 OtherSideOffset = new Vector3(OtherSegmentNormal.x, 0, OtherSegmentNormal.y);
 
-            global::Plugins.Collision.SeparatingAxis.Polygon ww = new global::Plugins.Collision.SeparatingAxis.Polygon();
-                ww.Points.Add(ownerPosition);
-                ww.Points.Add(new FixVec2(FixHelper.Float2Fix(_ShotPosition.x + VV.x), FixHelper.Float2Fix( _ShotPosition.z + VV.z)));
-                ww.Points.Add(new FixVec2(FixHelper.Float2Fix(_ShotPosition.x + VVOther.x), FixHelper.Float2Fix( _ShotPosition.z + VVOther.z)));
-                ww.BuildEdges();
-                ww.updateBounds();
+            Polygon polygon = new Polygon();
+            polygon.Points.Add(ownerPosition);
+            polygon.Points.Add(new FixVec2(FixHelper.Float2Fix(_ShotPosition.x + SideOffset.x), FixHelper.Float2Fix( _ShotPosition.z + SideOffset.z)));
+            polygon.Points.Add(new FixVec2(FixHelper.Float2Fix(_ShotPosition.x + OtherSideOffset.x), FixHelper.Float2Fix( _ShotPosition.z + OtherSideOffset.z)));
+            polygon.BuildEdges();
+            polygon.updateBounds();
 
-            return ww;
+            return polygon;
         }
 
         private void UpdateMesh()
         {
             Vector2 SegmentNormal = new Vector2(-(transform.forward.z), transform.forward.x); 
             SegmentNormal = SegmentNormal.normalized * lineWidth;
-            Vector3 VV = new Vector3(SegmentNormal.x, 0, SegmentNormal.y);
+            Vector3 SideOffset = new Vector3(SegmentNormal.x, 0, SegmentNormal.y);
 
             Vector2 OtherSegmentNormal = new Vector2(transform.forward.z, -(transform.forward.x));
             OtherSegmentNormal = OtherSegmentNormal.normalized * lineWidth;
-            Vector3 VVOther = new Vector3(OtherSegmentNormal.x, 0, OtherSegmentNormal.y);
+            Vector3 OtherSideOffset = new Vector3(OtherSegmentNormal.x, 0, OtherSegmentNormal.y);
 
             // Both rays share the transform's yaw and _radius, so the two edges stay parallel.
-            _first_rayData.SetData(_ShotPosition + VV, transform.eulerAngles.y, _radius);
-            _second_rayData.SetData(_ShotPosition + VVOther, transform.eulerAngles.y, _radius);
+            _first_rayData.SetData(_ShotPosition + SideOffset, transform.eulerAngles.y, _radius);
+            _second_rayData.SetData(_ShotPosition + OtherSideOffset, transform.eulerAngles.y, _radius);
             // Raycasts must finish before GenerateMesh, which reads m_end.
             UpdateRaycast(_first_rayData);
             UpdateRaycast(_second_rayData);
@@ -129,7 +130,6 @@ namespace Assets.Plugins.FieldOfView.Scripts
         private void GenerateMesh()
         {
             //根据技能的~Shotposition修改了Mesh图形的绘制锚点再修改为mesh本地坐标,方便射线计算。而_ShotPosition用于计算射线的开始绘制锚点, 就是完整的攻击线图形，参与射线测试,然后再绘制射线图形
-            Vector3 cirPos = transform.InverseTransformPoint(_ShotPosition); 
             _vertices.Clear();
 
             //修改射线的长度
