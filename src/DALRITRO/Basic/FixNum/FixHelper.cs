@@ -102,9 +102,7 @@ namespace DALRITRO.Basic.FixNum
         static public float Vector3DirectionToYAngle(Vector3 v3)
         {
             // Measuring from +z matches Unity yaw, so +x gives 90.
-            Vector3 temp = new Vector3(0, 0, 1);
-            float angle = YAngle360(temp, v3);
-            return angle;
+            return YAngle360(Vector3.forward, v3);
         }
         //顶点向量指向的向量
         public static Vector2 EulerAnglesToForward(float angleY)
@@ -125,8 +123,7 @@ namespace DALRITRO.Basic.FixNum
             float val = Vector3DirectionToYAngle(measureForward);
             // +x gives 90 degrees, packed as 900. Straight +z gives 360, packed as 3600, which
             // decodes to the same direction as 0.
-            int intVal = UnityEngine.Mathf.RoundToInt(val / cAngleFactor);
-            return intVal;
+            return UnityEngine.Mathf.RoundToInt(val / cAngleFactor);
         }
 
         //三维向量投影
@@ -157,31 +154,31 @@ namespace DALRITRO.Basic.FixNum
         /// <returns>定点数</returns>
         public static Fix Float2Fix(float pValue)
         {
-            Fix tiResultVlaue;
-            int tiPreTimesMisk;
+            Fix tiResultValue;
+            int tiSign;
             int tiFloor;
             float tiDecimal;
-            double tbFloors;
+            double tbFractionRaw;
 
             // Floor and fraction are taken on the magnitude, then the sign is reapplied. -1.25
             // splits into 1 and 0.25, then is negated.
-            tiPreTimesMisk = pValue < 0 ? -1 : 1;  //取浮点数的正负
-            float pValue2 = Mathf.Abs(pValue);
+            tiSign = pValue < 0 ? -1 : 1;  //取浮点数的正负
+            float tfAbsValue = Mathf.Abs(pValue);
 
             /** 取整数部分 */
-            tiFloor = Mathf.FloorToInt(pValue2);
+            tiFloor = Mathf.FloorToInt(tfAbsValue);
             /** 得到小数部分 */
-            tiDecimal = pValue2 - tiFloor;
+            tiDecimal = tfAbsValue - tiFloor;
             /** 根据文档 算出对应的整数值 0.25f = 16384 / (1 << 16) */
-            tbFloors = (1 << 16) * tiDecimal;
+            tbFractionRaw = (1 << 16) * tiDecimal;
             /** 算出 尾数 */
-            tiResultVlaue = Fix.Ratio((int)tbFloors, 1 << 16);
+            tiResultValue = Fix.Ratio((int)tbFractionRaw, 1 << 16);
             /** 加上头数 得到最终的值 Fix */
-            tiResultVlaue += tiFloor;
+            tiResultValue += tiFloor;
             /** 增加符号 */
-            tiResultVlaue *= tiPreTimesMisk;
+            tiResultValue *= tiSign;
             /** 返回结果 */
-            return tiResultVlaue;
+            return tiResultValue;
         }
 
         public static FixVec2 CalcForward(FixVec2 from, FixVec2 to)
@@ -197,8 +194,7 @@ namespace DALRITRO.Basic.FixNum
             // A positive angle turns from +X toward +Y.
             Fix orgAngle = FixMath.Atan2(baseForward.Y, baseForward.X);
             Fix newAngle = orgAngle + angle;
-            FixVec2 ret = new FixVec2(FixMath.Cos(newAngle), FixMath.Sin(newAngle));
-            return ret;
+            return new FixVec2(FixMath.Cos(newAngle), FixMath.Sin(newAngle));
         }
 
         /// <summary>
@@ -226,7 +222,7 @@ namespace DALRITRO.Basic.FixNum
             Fix D = dis1 * dot;
 
             /* 利用勾股定理找到H的大小 */
-            Fix dis = FixMath.Max((Fix)0, dis1 * dis1 - D * D);
+            Fix dis = FixMath.Max(0, dis1 * dis1 - D * D);
             // The Max with 0 keeps rounding from giving Sqrt a negative argument.
             Fix H = FixMath.Sqrt(dis);
 
@@ -260,8 +256,7 @@ namespace DALRITRO.Basic.FixNum
         public static Fix CalcForwardAngle(FixVec2 forward)
         {
             // Measured from +X, not the yaw-from-+z convention of the encoders.
-            Fix angle = FixMath.Atan2(forward.Y, forward.X);
-            return angle;
+            return FixMath.Atan2(forward.Y, forward.X);
         }
         #region Test
 
