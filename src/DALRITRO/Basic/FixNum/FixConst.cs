@@ -36,12 +36,8 @@ namespace DALRITRO.Basic.FixNum
             }
 
             var floor = Math.Floor(value);
-            // The initializer replaces raw with the floor plus the fraction rounded to the nearest
-            // 2^-32.
-            return new FixConst((long)(floor) << 32)
-            {
-                _raw = (((long)(floor) << 32) + (long)((value - floor) * (1L << 32) + 0.5))
-            };
+            // The floor plus the fraction rounded to the nearest 2^-32.
+            return new FixConst(((long)floor << 32) + (long)((value - floor) * (1L << 32) + 0.5));
         }
 
         public static implicit operator Fix(FixConst value)
