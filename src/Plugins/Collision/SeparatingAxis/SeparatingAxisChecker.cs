@@ -295,10 +295,10 @@ namespace Plugins.Collision.SeparatingAxis
             Fix sumR = circleA.Radius + circleB.Radius;
 
             //求出两圆心之间的距离D
-            Fix Distance = dis.X * dis.X + dis.Y * dis.Y;
+            Fix distanceSquared = dis.X * dis.X + dis.Y * dis.Y;
 
 
-            if (Distance < sumR * sumR)
+            if (distanceSquared < sumR * sumR)
             {
                 result.Intersect = true;
                 
@@ -306,7 +306,7 @@ namespace Plugins.Collision.SeparatingAxis
 
                 // This is the tangent, perpendicular to the centre line. Example: dis (3,4) gives
                 // edge (4,-3).
-                info.IntersetEdge = new FixVec2(dis.y, -dis.x);////切线);
+                info.IntersetEdge = new FixVec2(dis.y, -dis.x);//切线
 
                 info.IntersetLength = Fix.Ratio(1, 1000);
 
@@ -325,9 +325,9 @@ namespace Plugins.Collision.SeparatingAxis
             Fix sumR = circleA.Radius + circleB.Radius;
 
             //求出两圆心之间的距离D
-            Fix Distance = dis.X * dis.X + dis.Y * dis.Y;
+            Fix distanceSquared = dis.X * dis.X + dis.Y * dis.Y;
 
-            if (Distance < sumR*sumR)
+            if (distanceSquared < sumR*sumR)
             {
                 result = true;
             }
@@ -419,9 +419,7 @@ namespace Plugins.Collision.SeparatingAxis
                     }
                 }
 
-                FixVec2 edgePoint = polygonB.Points[mindisPoint] - circleA.Center;
-
-                FixVec2 axis = edgePoint;
+                FixVec2 axis = polygonB.Points[mindisPoint] - circleA.Center;
 
                 //轴投影
                 axis = axis.Normalize();
