@@ -150,13 +150,13 @@ public class SceneInfoConfig : MonoBehaviour
                 // The perspective view is placed at height 16 looking straight down.
                 p.y = 16;
                 Camera.main.transform.position = p;
-                Camera.main.transform.forward = new Vector3(0, -1, 0);
+                Camera.main.transform.forward = Vector3.down;
                 break;
             case CameraType.Ortho:
                 Camera.main.orthographic = true;
                 // Ortho keeps the current height and uses a half-height of 10 units.
                 Camera.main.orthographicSize = 10;
-                Camera.main.transform.forward = new Vector3(0, -1, 0);
+                Camera.main.transform.forward = Vector3.down;
                 break;
             default:
                 break;
