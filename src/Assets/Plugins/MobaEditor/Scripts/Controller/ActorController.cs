@@ -154,8 +154,8 @@ namespace Assets.Plugins.MobaEditor.Scripts.Controller
             }
             else
             {
-                // Turning fire off resets the type to 0 and the speed to 1.
-                AnimatorController.SetInteger(hWeaponType, 0);
+                // Turning fire off resets the type to None and the speed to 1.
+                AnimatorController.SetInteger(hWeaponType, (int)WeaponType.None);
                 AnimatorController.SetFloat(hWeaponSpeed, 1);
             }
         }
