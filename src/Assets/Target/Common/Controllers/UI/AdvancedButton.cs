@@ -74,15 +74,14 @@ namespace Assets.Target.Common.Controllers.UI
             }
             set
             {
-                bool isEnable = value;
                 if (mModeController != null)
                 {
-                    mModeController.IsEnable = isEnable;
+                    mModeController.IsEnable = value;
                 }
                 if (mCanvasGroup != null)
                 {
-                    mCanvasGroup.interactable = isEnable;
-                    mCanvasGroup.blocksRaycasts = isEnable;
+                    mCanvasGroup.interactable = value;
+                    mCanvasGroup.blocksRaycasts = value;
                 }
             }
         }

@@ -49,11 +49,8 @@ namespace Assets.Target.Common.Controllers.UI.AdvancedButtonMode
         /// </summary>
         protected Vector2 screenPosition2UIPosition(Vector2 screenPosition)
         {
-            RectTransform parent = ParentRT;
-            Camera cam = Canvas.worldCamera;
-
             Vector2 position;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(parent, screenPosition, cam, out position);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(ParentRT, screenPosition, Canvas.worldCamera, out position);
 
             return position;
         }
@@ -163,9 +160,7 @@ namespace Assets.Target.Common.Controllers.UI.AdvancedButtonMode
             Vector2 stick = screenPosition2UIPosition(eventData.position);
 
             Vector2 fingerPosition;
-            bool ret = calculateAxisAndStrength(origin, stick, out axis, out strength, out fingerPosition);
-
-            return ret;
+            return calculateAxisAndStrength(origin, stick, out axis, out strength, out fingerPosition);
         }
     }
 
@@ -416,11 +411,8 @@ namespace Assets.Target.Common.Controllers.UI.AdvancedButtonMode
             }
             else
             {
-                //摇杆位置←
-                Vector2 move = screenPosition2UIPosition(eventData.position);
-
                 //←瞬间的位置
-                mPointerDownUiPosition = Vector2.Lerp(mPointerDownUiPosition, move, (distance - RangeRadius) / distance);
+                mPointerDownUiPosition = Vector2.Lerp(mPointerDownUiPosition, finger, (distance - RangeRadius) / distance);
                 
                 BgEnableRT.gameObject.SetActive(true);
                 BgEnableRT.anchoredPosition = mPointerDownUiPosition;
