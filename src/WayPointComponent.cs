@@ -159,8 +159,6 @@ public class WayPointComponent : MonoBehaviour
         GL.Begin(GL.LINES);
         GL.Color(Color.yellow);
 
-        float cos = Mathf.Cos(0.05f);
-        float sin = Mathf.Sin(0.05f);
         for (int i = 0; i < neighbours.Count; i++)
         {
             Transform trans = this.gameObject.transform.parent.Find(neighbours[i].NeighbourName);

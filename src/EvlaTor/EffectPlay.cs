@@ -73,8 +73,7 @@ namespace EvlaTor
             if(animator != null && animator.runtimeAnimatorController!=null)
             {
                 AnimationClip[] clips = animator.runtimeAnimatorController.animationClips;
-                int length = clips.Length;
-                for(int i = 0; i < length; i++)
+                for(int i = 0; i < clips.Length; i++)
                 {
                     AnimationClip clip = clips[i];
                     string name = clip.name;
