@@ -167,7 +167,6 @@ public class WayPointComponent : MonoBehaviour
             {
                 continue;
             }
-            Vector3 offset = trans.position - this.gameObject.transform.position;
 
             if (neighbours[i].WayPointNeighbourType == WayPointNeighbourType.DirectConnected)
             {
